@@ -39,7 +39,7 @@ namespace PINGOMacRemote
 		  I18n.UserLocale = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
 
 		  LogOutItem.Enabled = false;
-		  PreferencesItem.Enabled = false;
+		  PreferencesItem.Enabled = true;
 		  UrlSettings.SetUrls();
 		  // When the server is unreachable, the stored token is not checked and the login window
 		  // opens instead.
@@ -55,6 +55,7 @@ namespace PINGOMacRemote
 			  windowController.Window.OrderOut(this);
 			  loginWindowController.Window.MakeKeyAndOrderFront(this);
 			  LogOutItem.Enabled = false;
+			  PreferencesItem.Enabled = true;
 		  };
 
 		  PreferencesItem.Activated += (sender, e) => {

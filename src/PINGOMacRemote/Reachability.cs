@@ -1,4 +1,5 @@
 using System.Net;
+using WinRemote;
 
 namespace PINGOMacRemote
 {

@@ -11,6 +11,7 @@ namespace PINGOMacRemote
 		{
 			public Event CurrentEvent { set; get; }
 			private Question[] Questions;
+			private Question[] ShownQuestions;
 			private string[] Tags;
 			WebViewWindowController WebView { get; set; }
 
@@ -38,8 +39,8 @@ namespace PINGOMacRemote
 
 		    void Initialize ()
 		    {
-			// Questions and Tags are captured once; the questions popup indexes into this array,
-			// offset by its placeholder entry.
+			// Questions and Tags are captured once; the questions popup shows them or those of
+			// the chosen tag, offset by its placeholder entry.
 			Questions = Settings.AllQuestionList.ToArray ();
 			Tags = ExtractTags(Questions);
 		    }
@@ -113,8 +114,8 @@ namespace PINGOMacRemote
                 if(index == 0) {
                     return;
                 }
-                // Index 0 is the placeholder, so popup entry n maps to Questions[n-1].
-                var question = Questions[index-1];
+                // Index 0 is the placeholder, so popup entry n maps to ShownQuestions[n-1].
+                var question = ShownQuestions[index-1];
 
                 //fetch duration
                 int duration =  (int)DurationSlider.DoubleValue;
@@ -232,6 +233,7 @@ namespace PINGOMacRemote
 			}
 
     		void PopulateQuestionsPopup (Question[] list) {
+    			ShownQuestions = list;
     			this.QuestionSelectionPopup.RemoveAllItems ();
     			this.QuestionSelectionPopup.AddItem (I18n.Translate("ChooseQuestion") + "...");
 

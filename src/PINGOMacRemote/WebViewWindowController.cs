@@ -164,15 +164,22 @@ namespace PINGOMacRemote
 		}
 
 		/// <summary>
-		/// Each call adds another console handler to the same SocketHelper, so the handler count
-		/// grows with every resume or repeat.
+		/// Each call adds another set of handlers to the same SocketHelper, so the handler count
+		/// grows with every resume or repeat. Subscribing waits for the connection; a server that
+		/// can't be reached leaves only the local countdown.
 		/// </summary>
 		private void ConnectToSocketAndListen(){
 			sh.CountdownChanged += (obj) => Console.Out.WriteLine(obj);
+			sh.CountdownChanged += SocketCountdownMessageReceived;
+			sh.VotersChanged += SocketVotersCountMessageReceived;
 
-			sh.Execute ();
-			sh.SubscribeToSurveyCountdown (CurrentEvent.LatestSurvey.Id);
-			sh.SubscribeToSurveyVoters (CurrentEvent.LatestSurvey.Id);
+			var surveyId = CurrentEvent.LatestSurvey.Id;
+			sh.Execute ().ContinueWith (connected => {
+				if (connected.IsCompletedSuccessfully) {
+					sh.SubscribeToSurveyCountdown (surveyId);
+					sh.SubscribeToSurveyVoters (surveyId);
+				}
+			});
 
 			// Only a countdown supplied by the caller is started here; resume and repeat create
 			// and start their own after this returns, when Countdown is still null.
@@ -238,6 +245,7 @@ namespace PINGOMacRemote
 			// Repeat makes a new survey, so the event is reloaded before its id is used to build
 			// the results address.
 			CurrentEvent = CurrentEvent.ReloadLatestSurvey ();
+			Sender.CurrentEvent = CurrentEvent;
 			this.Countdown = new Countdown((int) DurationSlider.DoubleValue);
 			this.Countdown.CountdownChanged += new Countdown.CountdownEventHandler (CountdownMessageReceived);
 			this.Countdown.Start ();
@@ -263,7 +271,7 @@ namespace PINGOMacRemote
 
 		void SocketVotersCountMessageReceived (object sender)
 		{
-			string payload = "";
+			string payload = PingoRemoteEvent.FromMsg (sender).Payload;
 			base.BeginInvokeOnMainThread (() => {
 				ParticipantsLabel.Hidden = false;
 				ParticipantsLabel.StringValue = string.Format("{0}: {1}", I18n.Translate ("Participants"), payload);
@@ -272,13 +280,16 @@ namespace PINGOMacRemote
 
 		void SocketCountdownMessageReceived (object sender)
 		{
-			// The local countdown is aborted and the label is driven from this value instead.
-			double remainingTime = 3.5;
-			if (this.Countdown != null) {
-				this.Countdown.Abort ();
-				this.Countdown = null;
-			}
-			UpdateDurationLabel (remainingTime);
+			// The local countdown is aborted and the label is driven from this value instead. The
+			// timer belongs to the main thread, so it is stopped there.
+			double remainingTime = Convert.ToDouble (PingoRemoteEvent.FromMsg (sender).Payload);
+			base.BeginInvokeOnMainThread (() => {
+				if (this.Countdown != null) {
+					this.Countdown.Abort ();
+					this.Countdown = null;
+				}
+				UpdateDurationLabel (remainingTime);
+			});
 		}
 
 
