@@ -7,10 +7,10 @@ public class ResultsJobs
 	{
 		using var run = new AppRun ();
 		run.Start (run.Preferences + AppRun.Login + AppRun.OpenFirstSession + "choose QuestionTypesPopup 1\nclick QuickStartStartButton\n");
-		run.WaitFor ("window shown: Results");
+		run.WaitFor ("{\"type\":\"countdown\"");
 		run.Api ("api/surveys/1/vote", "option", "yes_no");
 		run.Api ("api/surveys/1/vote", "option", "yes_no");
-		run.Send ("wait 1.5\nshow\nwait 9\nshow\n");
+		run.Send ("wait 1\nshow\nwait 10\nshow\n");
 		run.WaitFor ("menu:", 2);
 		var running = AppRun.Show (run.Output, 0);
 		Assert.Contains ("ParticipantsLabel: text \"Participants: 2\"\n", running);
