@@ -243,7 +243,7 @@ namespace PINGOMacRemote
 			StartSurvey ();
 			CurrentEvent.LatestSurvey.Repeat (DurationSlider.DoubleValue);
 			// Repeat makes a new survey, so the event is reloaded before its id is used to build
-			// the results address.
+			// the results address, and handed on to the session window, whose StopSurvey stops it.
 			CurrentEvent = CurrentEvent.ReloadLatestSurvey ();
 			Sender.CurrentEvent = CurrentEvent;
 			this.Countdown = new Countdown((int) DurationSlider.DoubleValue);
