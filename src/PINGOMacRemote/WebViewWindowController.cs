@@ -240,12 +240,13 @@ namespace PINGOMacRemote
 
 		void HandleRepeatButton (object sender, EventArgs e)
 		{
-			StartSurvey ();
 			CurrentEvent.LatestSurvey.Repeat (DurationSlider.DoubleValue);
-			// Repeat makes a new survey, so the event is reloaded before its id is used to build
-			// the results address, and handed on to the session window, whose StopSurvey stops it.
+			// Repeat makes a new survey, so the event is reloaded before its id is used to listen
+			// and to build the results address, and handed on to the session window, whose
+			// StopSurvey stops it.
 			CurrentEvent = CurrentEvent.ReloadLatestSurvey ();
 			Sender.CurrentEvent = CurrentEvent;
+			StartSurvey ();
 			this.Countdown = new Countdown((int) DurationSlider.DoubleValue);
 			this.Countdown.CountdownChanged += new Countdown.CountdownEventHandler (CountdownMessageReceived);
 			this.Countdown.Start ();

@@ -31,7 +31,12 @@ public class ResultsJobs
 		run.WaitFor ("menu:", 4);
 		Assert.False ((bool)run.Api ("api/events/10001") ["latest_survey"] ["running"]);
 
-		run.Send ("click RepeatButton\nwait 1.5\nclick StopButton\n");
+		run.Send ("click RepeatButton\n");
+		run.WaitFor ("{\"type\":\"countdown\"", run.Output.Split ("{\"type\":\"countdown\"").Length);
+		run.Api ("api/surveys/2/vote", "option", "yes_no");
+		run.Send ("wait 1\nshow\nclick StopButton\n");
+		run.WaitFor ("menu:", 5);
+		Assert.Contains ("ParticipantsLabel: text \"Participants: 1\"\n", AppRun.Show (run.Output, 4));
 		Assert.Matches ("/surveys/2/\\?auth_token=\\w+&remote_view=true -> 200 Survey 2 running", run.Finish ());
 		var repeated = run.Api ("api/events/10001") ["latest_survey"];
 		Assert.Equal ((2, false), ((int)repeated ["id"], (bool)repeated ["running"]));
