@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 
 using AppKit;
 using Foundation;
@@ -118,6 +119,8 @@ namespace PINGOMacRemote
 		bool surveyRunning;
 
 		SocketHelper sh = new SocketHelper();
+		Task connection;
+		string listenedSurveyId;
 
 
 		void Initialize ()
@@ -164,22 +167,32 @@ namespace PINGOMacRemote
 		}
 
 		/// <summary>
-		/// Each call adds another set of handlers to the same SocketHelper, so the handler count
-		/// grows with every resume or repeat. Subscribing waits for the connection; a server that
-		/// can't be reached leaves only the local countdown.
+		/// The handlers are added and the SocketHelper connected once per window, and connected
+		/// again only after a failed attempt; each survey's channels are subscribed once on that
+		/// connection, so resume and repeat add neither handlers nor connections. Subscribing waits
+		/// for the connection; a server that can't be reached leaves only the local countdown.
 		/// </summary>
 		private void ConnectToSocketAndListen(){
-			sh.CountdownChanged += (obj) => Console.Out.WriteLine(obj);
-			sh.CountdownChanged += SocketCountdownMessageReceived;
-			sh.VotersChanged += SocketVotersCountMessageReceived;
+			if (connection == null) {
+				sh.CountdownChanged += (obj) => Console.Out.WriteLine(obj);
+				sh.CountdownChanged += SocketCountdownMessageReceived;
+				sh.VotersChanged += SocketVotersCountMessageReceived;
+			}
+			if (connection == null || connection.IsFaulted) {
+				connection = sh.Execute ();
+				listenedSurveyId = null;
+			}
 
 			var surveyId = CurrentEvent.LatestSurvey.Id;
-			sh.Execute ().ContinueWith (connected => {
-				if (connected.IsCompletedSuccessfully) {
-					sh.SubscribeToSurveyCountdown (surveyId);
-					sh.SubscribeToSurveyVoters (surveyId);
-				}
-			});
+			if (surveyId != listenedSurveyId) {
+				listenedSurveyId = surveyId;
+				connection.ContinueWith (connected => {
+					if (connected.IsCompletedSuccessfully) {
+						sh.SubscribeToSurveyCountdown (surveyId);
+						sh.SubscribeToSurveyVoters (surveyId);
+					}
+				});
+			}
 
 			// Only a countdown supplied by the caller is started here; resume and repeat create
 			// and start their own after this returns, when Countdown is still null.
