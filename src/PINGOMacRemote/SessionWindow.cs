@@ -274,7 +274,7 @@ namespace PINGOMacRemote
     		{
     			int count = 1;
     			for (int i = 1; i < strings.Length; i++) {
-    				string temp = strings [i-1].Clone () as string;
+    				string temp = strings [i-1];
     				if (count > 1) {
     					temp = temp.Remove (temp.Length - 4);
     				}
