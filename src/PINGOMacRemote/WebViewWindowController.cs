@@ -283,20 +283,20 @@ namespace PINGOMacRemote
 			DurationLabel.StringValue = TimeSpan.FromSeconds (slider.DoubleValue).ToString(@"mm\:ss");
 		}
 
-		void SocketVotersCountMessageReceived (object sender)
+		void SocketVotersCountMessageReceived (object message)
 		{
-			string payload = PingoRemoteEvent.FromMsg (sender).Payload;
+			string payload = PingoRemoteEvent.FromMsg (message).Payload;
 			base.BeginInvokeOnMainThread (() => {
 				ParticipantsLabel.Hidden = false;
 				ParticipantsLabel.StringValue = string.Format("{0}: {1}", I18n.Translate ("Participants"), payload);
 			});
 		}
 
-		void SocketCountdownMessageReceived (object sender)
+		void SocketCountdownMessageReceived (object message)
 		{
 			// The local countdown is aborted and the label is driven from this value instead. The
 			// timer belongs to the main thread, so it is stopped there.
-			double remainingTime = Convert.ToDouble (PingoRemoteEvent.FromMsg (sender).Payload);
+			double remainingTime = Convert.ToDouble (PingoRemoteEvent.FromMsg (message).Payload);
 			base.BeginInvokeOnMainThread (() => {
 				if (this.Countdown != null) {
 					this.Countdown.Abort ();
